@@ -470,6 +470,7 @@ namespace WhiteCapture
                 using (Graphics g = Graphics.FromImage(bmpSnapshot))
                 {
                     Dispose();
+                    Application.DoEvents(); System.Threading.Thread.Sleep(100); Application.DoEvents(); //아래 창이 다시 그려진 뒤에 캡처
                     if (width < 15 || height < 15)
                     {
                         MessageBox.Show("15x15 이하 크기의 사진은 즉시 저장(우클릭 드래그 캡처)만 지원합니다.");
@@ -552,6 +553,7 @@ namespace WhiteCapture
                 using (Graphics g = Graphics.FromImage(bmpSnapshot))
                 {
                     Dispose();
+                    Application.DoEvents(); System.Threading.Thread.Sleep(100); Application.DoEvents(); //아래 창이 다시 그려진 뒤에 캡처
 
                     var totalSize = Rectangle.Empty;
 
@@ -665,7 +667,7 @@ namespace WhiteCapture
 
                 var desktopDir = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
 
-                var fileLocation = save_dir + "\\" + sName + fileExt; //확장프로그램까지 포함한다+파일 이름
+                var fileLocation = Path.Combine(save_dir.ToString(), sName + fileExt); //확장프로그램까지 포함한다+파일 이름
 
                 if (nameFormat.ToString() == "4")
                 {
@@ -675,10 +677,10 @@ namespace WhiteCapture
                     for (var i = 0; i <= counter; ++i)
                     {
                         var kkk = i + 1;
-                        if (!File.Exists(save_dir + "\\" + kkk.ToString() + fileExt))
+                        if (!File.Exists(Path.Combine(save_dir.ToString(), kkk.ToString() + fileExt)))
                         {
                             {
-                                fileLocation = save_dir + "\\" + kkk.ToString() + fileExt;
+                                fileLocation = Path.Combine(save_dir.ToString(), kkk.ToString() + fileExt);
                                 break;
                             }
                         }
@@ -741,7 +743,7 @@ namespace WhiteCapture
             {
                 MessageBox.Show("저장 경로가 이동 되었거나 삭제 됐습니다.\n설정에서 경로를 다시 지정 해주세요.\n\n이미지는 바탕화면에 저장해두겠습니다. :)");
                 var desktopDir = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
-                bmp.Save(desktopDir + "\\저장_경로를_설정_해주세요.png");
+                bmp.Save(Path.Combine(desktopDir, "저장_경로를_설정_해주세요.png"));
             }
         }
 
@@ -879,6 +881,8 @@ namespace WhiteCapture
                     try
                     {
                         Opacity = 0.0;
+                        Hide();
+                        Application.DoEvents(); System.Threading.Thread.Sleep(100); Application.DoEvents(); //아래 창이 다시 그려진 뒤에 캡처
                         int bitsPerPixel = Screen.PrimaryScreen.BitsPerPixel;
                         var pixelFormat = PixelFormat.Format32bppRgb;
 

@@ -950,11 +950,11 @@ namespace WhiteCapture
                     format = ".png";
                 }
 
-                // The default target is savePath\name+format. For example, with nameFormat "1" and
-                // fileFormat "2" this becomes "<savePath>\2024-01-31-09-05-07.jpg" at that moment.
+                // The default target is savePath/name+format. For example, with nameFormat "1" and
+                // fileFormat "2" this becomes "<savePath>/2024-01-31-09-05-07.jpg" at that moment.
                 // Two saves within the same second produce the same name, and the second
                 // overwrites the first.
-                string NoSave = savePath + "\\" + name + format;
+                string NoSave = Path.Combine(savePath.ToString(), name + format);
 
                 // With nameFormat "4" the image gets the first free number 1, 2, 3… in savePath.
                 // The loop runs up to FileCount+1 candidates, and FileCount counts files in all
@@ -966,9 +966,9 @@ namespace WhiteCapture
                     for (int i = 0; i <= FileCount; i++)
                     {
                         int ii = i + 1;
-                        if (File.Exists(savePath + "\\" + ii.ToString() + format) == false)
+                        if (File.Exists(Path.Combine(savePath.ToString(), ii.ToString() + format)) == false)
                         {
-                            NoSave = savePath + "\\" + ii.ToString() + format;
+                            NoSave = Path.Combine(savePath.ToString(), ii.ToString() + format);
                             break;
                         }
                     }
@@ -1028,7 +1028,7 @@ namespace WhiteCapture
             {
                 MessageBox.Show("저장 경로가 이동 되었거나 삭제 됐습니다.\n설정에서 경로를 다시 지정 해주세요.\n\n이미지는 바탕화면에 저장해두겠습니다. :)");
                 string SaveDAta = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
-                this.pictureBox1.Image.Save(SaveDAta + "\\저장_경로를_설정_해주세요.png", ImageFormat.Png);
+                this.pictureBox1.Image.Save(Path.Combine(SaveDAta, "저장_경로를_설정_해주세요.png"), ImageFormat.Png);
             }
             GC.Collect();
         }
@@ -1065,11 +1065,13 @@ namespace WhiteCapture
             sfd.Filter = "PNG 이미지 (*.png)|*.png|JPG 이미지 (*.jpg)|*.jpg|비트맵 이미지 (*.bmp)|*.bmp";
             sfd.FilterIndex = 0;
 
-            // Save(filename) without a format argument picks the encoder from the file name. This
-            // means the chosen filter does not decide the encoding.
+            // The encoder follows the file name's extension (png, jpg, bmp); a name without one of
+            // those takes the type of the chosen filter.
             if (sfd.ShowDialog() == DialogResult.OK && sfd.FileName != "")
             {
-                image.Save(sfd.FileName);
+                string ext = Path.GetExtension(sfd.FileName).ToLower();
+                int type = ext == ".png" ? 1 : ext == ".jpg" || ext == ".jpeg" ? 2 : ext == ".bmp" ? 3 : sfd.FilterIndex;
+                image.Save(sfd.FileName, type == 2 ? ImageFormat.Jpeg : type == 3 ? ImageFormat.Bmp : ImageFormat.Png);
                 check i_dont_even_want = new check();
                 i_dont_even_want.Show();
             }
