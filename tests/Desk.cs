@@ -35,7 +35,8 @@ namespace WhiteCapture.Tests
             Options(options);
             Target = new Form { FormBorderStyle = FormBorderStyle.None, BackColor = Color.Red, StartPosition = FormStartPosition.Manual, Location = new Point(100, 100), ClientSize = new Size(300, 200), ShowInTaskbar = false };
             Target.Show();
-            Main = new Main();
+            Clipboard.Clear();
+            Main = new Main { StartPosition = FormStartPosition.Manual, Location = new Point(700, 20) };
             Main.Show();
             Until(() => false, 300);
         }
