@@ -26,13 +26,14 @@ namespace WhiteCapture
             }
             timer1.Stop();
             var target = new[] { pictureBox1, pictureBox2, pictureBox3 };
+            var menu = new[] { "삭제", "save", "save" };
             var item = new[] { "이이미지만ToolStripMenuItem", "다른이름으로저장ToolStripMenuItem", "다른이름으로저장ToolStripMenuItem1" };
             for (var i = 0; i < 3; i++)
             {
                 if (target[i].RectangleToScreen(target[i].ClientRectangle).Contains(Control.MousePosition))
                 {
                     Hide();
-                    pop.ImageTool.Items.Find(item[i], true)[0].PerformClick();
+                    ((ToolStripMenuItem)pop.ImageTool.Items[menu[i]]).DropDownItems[item[i]].PerformClick();
                 }
             }
             Close();
