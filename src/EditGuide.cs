@@ -12,7 +12,7 @@ namespace WhiteCapture
         public EditGuide(WhiteCaptureImagePop pop)
         {
             InitializeComponent();
-            Location = new Point(pop.Right + 90, pop.Top);
+            Location = new Point(pop.Right + 95, pop.Top);
         }
 
         private void color_Click(object sender, EventArgs e)
