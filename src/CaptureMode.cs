@@ -470,7 +470,7 @@ namespace WhiteCapture
                 using (Graphics g = Graphics.FromImage(bmpSnapshot))
                 {
                     Dispose();
-                    Application.DoEvents(); System.Threading.Thread.Sleep(100); Application.DoEvents(); //아래 창이 다시 그려진 뒤에 캡처
+                    WaitForRepaint(); //아래 창이 다시 그려진 뒤에 캡처
                     if (width < 15 || height < 15)
                     {
                         MessageBox.Show("15x15 이하 크기의 사진은 즉시 저장(우클릭 드래그 캡처)만 지원합니다.");
@@ -553,7 +553,7 @@ namespace WhiteCapture
                 using (Graphics g = Graphics.FromImage(bmpSnapshot))
                 {
                     Dispose();
-                    Application.DoEvents(); System.Threading.Thread.Sleep(100); Application.DoEvents(); //아래 창이 다시 그려진 뒤에 캡처
+                    WaitForRepaint(); //아래 창이 다시 그려진 뒤에 캡처
 
                     var totalSize = Rectangle.Empty;
 
@@ -882,7 +882,7 @@ namespace WhiteCapture
                     {
                         Opacity = 0.0;
                         Hide();
-                        Application.DoEvents(); System.Threading.Thread.Sleep(100); Application.DoEvents(); //아래 창이 다시 그려진 뒤에 캡처
+                        WaitForRepaint(); //아래 창이 다시 그려진 뒤에 캡처
                         int bitsPerPixel = Screen.PrimaryScreen.BitsPerPixel;
                         var pixelFormat = PixelFormat.Format32bppRgb;
 
@@ -1065,6 +1065,14 @@ namespace WhiteCapture
             base.WndProc(ref m);
         }
 
+
+        //가려졌던 창들이 다시 그려질 때까지 기다림: X 서버의 Expose가 한 번의 DoEvents보다 늦게 올 수 있음
+        public static void WaitForRepaint()
+        {
+            Application.DoEvents();
+            System.Threading.Thread.Sleep(100);
+            Application.DoEvents();
+        }
 
         public static SizeF GetCurrentDpi()
         {
