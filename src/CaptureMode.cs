@@ -183,7 +183,7 @@ namespace WhiteCapture
             }
 
 
-            Cursor c = new Cursor(CaptureMode.LoadCursorFromFile("Type11.cur"));
+            Cursor c = new Cursor(CaptureMode.LoadCursorFromFile(Path.Combine(Application.StartupPath, "Type11.cur")));
             Cursor = c;
 
             RegisterHotKey(this.Handle, 4, 0x0000, (uint)Keys.A);
@@ -705,16 +705,15 @@ namespace WhiteCapture
                 GetPrivateProfileString("Teduri", "colorB", "", tedB, 255,
                     Application.StartupPath + "\\Options.ini");
 
-                var tedRRR = Convert.ToInt32(tedR.ToString());
-                var tedGGG = Convert.ToInt32(tedG.ToString());
-                var tedBBB = Convert.ToInt32(tedB.ToString());
+                int.TryParse(tedR.ToString(), out var tedRRR); // 비었거나 숫자가 아닌 값은 0: 두께가 0이면 테두리 없음
+                int.TryParse(tedG.ToString(), out var tedGGG);
+                int.TryParse(tedB.ToString(), out var tedBBB);
 
-                if (Convert.ToInt32(tedtedted) != 0)
+                if (int.TryParse(tedtedted, out var tedThickness) && tedThickness != 0)
                 {
-                    Graphics flag = Graphics.FromImage(DrawArea);
-                    var Rec_blue = new Pen(Color.FromArgb(tedRRR, tedGGG, tedBBB),
-                        Convert.ToInt32(tedtedted) * 2f);
-
+                    using (Graphics flag = Graphics.FromImage(DrawArea))
+                    using (var Rec_blue = new Pen(Color.FromArgb(tedRRR, tedGGG, tedBBB),
+                        tedThickness * 2f))
                     flag.DrawRectangle(Rec_blue, 0, 0, DrawArea.Width, DrawArea.Height);
                 }
 
@@ -734,6 +733,7 @@ namespace WhiteCapture
                 {
                     DrawArea.Save(fileLocation, ImageFormat.Png);
                 }
+                DrawArea.Dispose();
 
 
                 check c = new check();

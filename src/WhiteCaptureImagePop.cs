@@ -115,9 +115,9 @@ namespace WhiteCapture
 
         private void ImagePop_Load(object sender, EventArgs e)
         {
-            // Major is an int, so comparing it with 6.2 really means Major <= 6. On Windows 10 the
-            // reported major version can still be 6 when the app has no compatibility manifest.
-            if (Environment.OSVersion.Version.Major < 6.2)
+            // Only below Windows 8 (6.2). Windows 8 and later report 6.2 when the app has no
+            // compatibility manifest, so they are left out too.
+            if (Environment.OSVersion.Version < new Version(6, 2))
             {
                 WindowStyle nRet = (WindowStyle)GetWindowLong(this.Handle, GWL_STYLE);
                 // This strips caption and border and then adds back the border and bit 32
@@ -366,16 +366,19 @@ namespace WhiteCapture
             // commits it into bmp and resets lr to 0.
             if(lr == 1)
             {
+                brush?.Dispose();
                 brush = new SolidBrush(color);
                 e.Graphics.FillRectangle(brush, shapeX, shapeY, width, height); // 채우기     
             }
             else if(lr == 2)
             {
+                ppen?.Dispose();
                 ppen = new Pen(color, size);
                 e.Graphics.DrawRectangle(ppen, shapeX, shapeY, width, height); // 외곽선
             }
             else if(lr == 5)
             {
+                ppen?.Dispose();
                 ppen = new Pen(color, size);
                 // For a line, width and height hold the end point, not a size. shapeX and shapeY
                 // hold the start point.
@@ -419,6 +422,8 @@ namespace WhiteCapture
                     // position.
                     prevX = e.X + (size / 2);
                     prevY = e.Y + (size / 2);
+                    ppen?.Dispose();
+                    brush?.Dispose();
                     ppen = new Pen(color, size);
                     brush = new SolidBrush(color);
                     // The new bmp is a copy of what is on screen when the press happens. Every
@@ -799,7 +804,7 @@ namespace WhiteCapture
             ShowInTaskbar = true;
             ShowInTaskbar = false;
 
-            if (Environment.OSVersion.Version.Major < 6.2)
+            if (Environment.OSVersion.Version < new Version(6, 2))
             {
                 WindowStyle nRet = (WindowStyle)GetWindowLong(this.Handle, GWL_STYLE);
                 nRet &= ~(WindowStyle.WS_CAPTION | WindowStyle.WS_BORDER);
@@ -814,7 +819,7 @@ namespace WhiteCapture
             ShowInTaskbar = true;
             ShowInTaskbar = false;
 
-            if (Environment.OSVersion.Version.Major < 6.2)
+            if (Environment.OSVersion.Version < new Version(6, 2))
             {
                 WindowStyle nRet = (WindowStyle)GetWindowLong(this.Handle, GWL_STYLE);
                 nRet &= ~(WindowStyle.WS_CAPTION | WindowStyle.WS_BORDER);
@@ -829,7 +834,7 @@ namespace WhiteCapture
             ShowInTaskbar = true;
             ShowInTaskbar = false;
 
-            if (Environment.OSVersion.Version.Major < 6.2)
+            if (Environment.OSVersion.Version < new Version(6, 2))
             {
                 WindowStyle nRet = (WindowStyle)GetWindowLong(this.Handle, GWL_STYLE);
                 nRet &= ~(WindowStyle.WS_CAPTION | WindowStyle.WS_BORDER);
@@ -844,7 +849,7 @@ namespace WhiteCapture
             ShowInTaskbar = true;
             ShowInTaskbar = false;
 
-            if (Environment.OSVersion.Version.Major < 6.2)
+            if (Environment.OSVersion.Version < new Version(6, 2))
             {
                 WindowStyle nRet = (WindowStyle)GetWindowLong(this.Handle, GWL_STYLE);
                 nRet &= ~(WindowStyle.WS_CAPTION | WindowStyle.WS_BORDER);
@@ -987,20 +992,18 @@ namespace WhiteCapture
                 GetPrivateProfileString("Teduri", "colorG", "", G, 255, Application.StartupPath + @"\Options.ini");
                 GetPrivateProfileString("Teduri", "colorB", "", B, 255, Application.StartupPath + @"\Options.ini");
 
-                int output1 = Convert.ToInt32(R.ToString());
-                int output2 = Convert.ToInt32(G.ToString());
-                int output3 = Convert.ToInt32(B.ToString());
-                // Thickness, colorR, colorG and colorB must all be present and numeric.
-                // Convert.ToInt32 on an empty string throws, and the catch below then treats it as
-                // a path failure and writes the image to the desktop. The pen width is twice the
-                // thickness, because DrawRectangle at (0,0,Width,Height) centres the stroke on the
-                // edge and half of it falls outside the bitmap. For example, a thickness of 3
-                // gives a 6px pen, and about 3px of it stays visible on each side.
-                if (Convert.ToInt32(mssss) != 0)
+                int.TryParse(R.ToString(), out int output1);
+                int.TryParse(G.ToString(), out int output2);
+                int.TryParse(B.ToString(), out int output3);
+                // A missing or non-numeric thickness, colorR, colorG or colorB reads as 0, so a
+                // missing thickness means no border. The pen width is twice the thickness, because
+                // DrawRectangle at (0,0,Width,Height) centres the stroke on the edge and half of it
+                // falls outside the bitmap. For example, a thickness of 3 gives a 6px pen, and
+                // about 3px of it stays visible on each side.
+                if (int.TryParse(mssss, out int thickness) && thickness != 0)
                 {
-                    Graphics g2 = Graphics.FromImage(image);
-                    Pen pen = new Pen(Color.FromArgb(output1, output2, output3), Convert.ToInt32(mssss) * 2);
-
+                    using (Graphics g2 = Graphics.FromImage(image))
+                    using (Pen pen = new Pen(Color.FromArgb(output1, output2, output3), thickness * 2))
                     g2.DrawRectangle(pen, 0, 0, image.Width, image.Height);
                 }
 
@@ -1020,6 +1023,7 @@ namespace WhiteCapture
                 {
                     image.Save(NoSave, System.Drawing.Imaging.ImageFormat.Png);
                 }
+                image.Dispose();
 
                 check i_dont_even_want = new check();
                 i_dont_even_want.Show();
@@ -1048,14 +1052,13 @@ namespace WhiteCapture
             GetPrivateProfileString("Teduri", "colorG", "", G, 255, Application.StartupPath + @"\Options.ini");
             GetPrivateProfileString("Teduri", "colorB", "", B, 255, Application.StartupPath + @"\Options.ini");
 
-            int output1 = Convert.ToInt32(R.ToString());
-            int output2 = Convert.ToInt32(G.ToString());
-            int output3 = Convert.ToInt32(B.ToString());
-            if (Convert.ToInt32(mssss) != 0)
+            int.TryParse(R.ToString(), out int output1);
+            int.TryParse(G.ToString(), out int output2);
+            int.TryParse(B.ToString(), out int output3);
+            if (int.TryParse(mssss, out int thickness) && thickness != 0)
             {
-                Graphics g2 = Graphics.FromImage(image);
-                Pen pen = new Pen(Color.FromArgb(output1, output2, output3), Convert.ToInt32(mssss) * 2);
-
+                using (Graphics g2 = Graphics.FromImage(image))
+                using (Pen pen = new Pen(Color.FromArgb(output1, output2, output3), thickness * 2))
                 g2.DrawRectangle(pen, 0, 0, image.Width, image.Height);
             }
 
@@ -1075,6 +1078,7 @@ namespace WhiteCapture
                 check i_dont_even_want = new check();
                 i_dont_even_want.Show();
             }
+            image.Dispose();
             GC.Collect();
         }
 

@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -29,6 +30,21 @@ namespace WhiteCapture.Tests
             AssertRed(Pixel(pop.pictureBox1.Image, 100, 40));
             Assert.Equal(new Size(200, 80), Main.lastImage.Size);
             Assert.True(Clipboard.ContainsImage());
+        }
+
+        [Fact]
+        public void CursorComesFromTheProgramFolderWhateverTheWorkingFolder()
+        {
+            var workingFolder = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = SaveDir;
+            try
+            {
+                Assert.NotEqual(IntPtr.Zero, OpenCaptureMode().Cursor.Handle);
+            }
+            finally
+            {
+                Environment.CurrentDirectory = workingFolder;
+            }
         }
 
         [Fact]

@@ -14,11 +14,12 @@ using Xunit;
 namespace WhiteCapture.Tests
 {
     // The program reads Options.ini beside the exe that runs it: under the test host that is the host's folder.
-    // Each test writes the shipped Options.ini there with its own changes, a red window to capture,
+    // Each test writes the shipped Options.ini there with its own changes, and Type11.cur, a red window to capture,
     // and a fresh savePath and desktop folder; Dispose puts everything back.
     public abstract class Desk : IDisposable
     {
         protected static readonly string Ini = Path.Combine(Application.StartupPath, "Options.ini");
+        protected static readonly string CursorFile = Path.Combine(Application.StartupPath, "Type11.cur");
         protected readonly string SaveDir = Path.Combine(Path.GetTempPath(), "wc-save-" + Guid.NewGuid().ToString("N"));
         protected readonly string DesktopDir = Path.Combine(Path.GetTempPath(), "wc-desk-" + Guid.NewGuid().ToString("N"));
         protected readonly Main Main;
@@ -33,6 +34,7 @@ namespace WhiteCapture.Tests
             Directory.CreateDirectory(DesktopDir);
             Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", DesktopDir);
             Options(options);
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Type11.cur"), CursorFile, true);
             Target = new Form { FormBorderStyle = FormBorderStyle.None, BackColor = Color.Red, StartPosition = FormStartPosition.Manual, Location = new Point(100, 100), ClientSize = new Size(300, 200), ShowInTaskbar = false };
             Target.Show();
             Clipboard.Clear();
@@ -58,6 +60,7 @@ namespace WhiteCapture.Tests
             }
             Until(() => false, 300); // the stand-in frees a destroyed window's hotkeys
             File.Delete(Ini);
+            File.Delete(CursorFile);
             Directory.Delete(SaveDir, true);
             Directory.Delete(DesktopDir, true);
         }

@@ -79,22 +79,40 @@ namespace WhiteCapture.Tests
             Assert.Equal("png", Magic(Path.Combine(DesktopDir, "저장_경로를_설정_해주세요.png")));
         }
 
-        [Fact]
-        public void SaveAsWritesTheTypeOfTheChosenName()
+        // 다른 이름으로 저장, answering the dialog with the file name.
+        private static void SaveAs(WhiteCaptureImagePop pop, string file)
         {
-            Options("thickness=1", "colorB=255");
-            var pop = Pin();
-            var file = Path.Combine(SaveDir, "shot.bmp");
             Modal(() => Click(pop, "save", "다른이름으로저장ToolStripMenuItem1"), dialog =>
             {
                 dialog.Controls.OfType<ComboBox>().Where(c => c.GetType() == typeof(ComboBox)).Last().Text = file;
                 ((Button)dialog.AcceptButton).PerformClick();
             });
+        }
+
+        [Fact]
+        public void SaveAsWritesTheTypeOfTheChosenName()
+        {
+            Options("thickness=1", "colorB=255");
+            var file = Path.Combine(SaveDir, "shot.bmp");
+            SaveAs(Pin(), file);
 
             Assert.Equal("bmp", Magic(file));
             using (var saved = new Bitmap(file))
             {
                 Assert.Equal(Color.Blue.ToArgb(), saved.GetPixel(0, 0).ToArgb());
+            }
+        }
+
+        [Fact]
+        public void SaveAsWithoutBorderSettingsSavesWithoutABorder()
+        {
+            Options("thickness=", "colorR=", "colorG=", "colorB=");
+            var file = Path.Combine(SaveDir, "shot.png");
+            SaveAs(Pin(), file);
+
+            using (var saved = new Bitmap(file))
+            {
+                Assert.Equal(Color.White.ToArgb(), saved.GetPixel(0, 0).ToArgb());
             }
         }
 
