@@ -40,9 +40,9 @@ namespace WhiteCapture
 
 
 
-        private Main cmode;
-        public Bitmap bmpp;
-        public int result1;
+        private Main main;
+        public Bitmap bmp;
+        public int mouseSpeed;
         public Bitmap ipop; //메인에서 쓸 사진을 자름
         private const int SPI_SETMOUSESPEED = 113;
         private const int SPI_GETMOUSESPEED = 112;
@@ -59,7 +59,7 @@ namespace WhiteCapture
         public static extern int SystemParametersInfo(int action, int parameter1, int parameter2, int option);
 
 
-        public CaptureMode(Main _cmode) //참조해서 가져와서 쓰기  
+        public CaptureMode(Main _main) //참조해서 가져와서 쓰기  
         {
             try
             {
@@ -88,7 +88,7 @@ namespace WhiteCapture
             catch
             {
             }
-            cmode = _cmode; //참조완료//
+            main = _main; //참조완료//
             InitializeComponent(); //기본 컴포넌트 설치(라벨-텍스트, 타이머, 사진박스-캡쳐미리보기
 
             var p = Screen.PrimaryScreen.Bounds;
@@ -99,10 +99,10 @@ namespace WhiteCapture
             label1.Left = p.Left;
 
             //텍스트 조건 파일로 인한 조정
-            var uriString = new StringBuilder(255);
-            GetPrivateProfileString("SaveOpt", "OnlyClip", "", uriString, 255,
+            var onlyClip = new StringBuilder(255);
+            GetPrivateProfileString("SaveOpt", "OnlyClip", "", onlyClip, 255,
                 Application.StartupPath + "\\Options.ini");
-            if (uriString.ToString() == "1")
+            if (onlyClip.ToString() == "1")
             {
                 label1.Text =
                     "좌클릭 드래그: 캡처 | 우클릭 드래그: 캡처 영역 복사만 하기\nA키: 전체 화면 캡처 | W키: 선택 창 캡처\nCtrl을 누르는 동안엔 마우스 정밀 조정이 가능합니다.";
@@ -122,7 +122,7 @@ namespace WhiteCapture
 
 
 
-            SystemParametersInfo(SPI_GETMOUSESPEED, 0, out result1, 0);
+            SystemParametersInfo(SPI_GETMOUSESPEED, 0, out mouseSpeed, 0);
             StartPosition = FormStartPosition.Manual;
 
             //////////////////////////////////////////////////여기서 부터 다중 모니터 -> 하나의 화면으로 인식합니다. 이를 원해서 다중모니터 지원 점수를 깎음//////////////////////
@@ -143,9 +143,9 @@ namespace WhiteCapture
             try
             {
                 var path = Application.StartupPath;
-                var lived = new StringBuilder(255);
-                GetPrivateProfileString("SaveOpt", "live", "", lived, 255, path + "\\Options.ini");
-                if (lived.ToString() == "0")
+                var live = new StringBuilder(255);
+                GetPrivateProfileString("SaveOpt", "live", "", live, 255, path + "\\Options.ini");
+                if (live.ToString() == "0")
                 {
                     int bitsPerPixel = Screen.PrimaryScreen.BitsPerPixel;
                     var pixelFormat = PixelFormat.Format32bppRgb;
@@ -165,7 +165,7 @@ namespace WhiteCapture
                     {
                         g.CopyFromScreen(Allpoint.X, Allpoint.Y, 0, 0, allsize);
                     }
-                    bmpp = bmpSnapshot;
+                    bmp = bmpSnapshot;
 
 
                     var nn = new NoLive(this);
@@ -216,7 +216,7 @@ namespace WhiteCapture
         private int height;
         private Pen pen = new Pen(Color.Red, 1F);
         private Brush brush = new SolidBrush(Color.LavenderBlush);
-        private int immidiate;
+        private int immediate;
         public int tem = 1;
 
 
@@ -253,7 +253,7 @@ namespace WhiteCapture
             if (e.Button == MouseButtons.Right)
             {
                 pen.Color = Color.Green;
-                immidiate = 1;
+                immediate = 1;
             }
 
             rect.Location = e.Location;
@@ -304,7 +304,7 @@ namespace WhiteCapture
 
         private void CaptureMode_MouseUp(object sender, MouseEventArgs e)
         {
-            SystemParametersInfo(SPI_SETMOUSESPEED, 0, result1, 0);
+            SystemParametersInfo(SPI_SETMOUSESPEED, 0, mouseSpeed, 0);
             try
             {
                 for (var i = Application.OpenForms.Count - 1; i >= 0; i--)
@@ -324,12 +324,12 @@ namespace WhiteCapture
 
             if (e.Button == MouseButtons.Left)
             {
-                immidiate = 0;
+                immediate = 0;
             }
 
             if (e.Button == MouseButtons.Right)
             {
-                immidiate = 1;
+                immediate = 1;
             }
 
             try
@@ -353,35 +353,35 @@ namespace WhiteCapture
 
                 if (h1.ToString() == "0")
                 {
-                    RegisterHotKey(this.cmode.Handle, 0, 0x0000, (uint)hot_key);
+                    RegisterHotKey(this.main.Handle, 0, 0x0000, (uint)hot_key);
                 }
                 else if (h1.ToString() == "1")
                 {
-                    RegisterHotKey(this.cmode.Handle, 0, 0x0002, (uint)hot_key);
+                    RegisterHotKey(this.main.Handle, 0, 0x0002, (uint)hot_key);
                 }
                 else if (h1.ToString() == "2")
                 {
-                    RegisterHotKey(this.cmode.Handle, 0, 0x0001, (uint)hot_key);
+                    RegisterHotKey(this.main.Handle, 0, 0x0001, (uint)hot_key);
                 }
                 else if (h1.ToString() == "3")
                 {
-                    RegisterHotKey(this.cmode.Handle, 0, 0x0004, (uint)hot_key);
+                    RegisterHotKey(this.main.Handle, 0, 0x0004, (uint)hot_key);
                 }
                 else if (h1.ToString() == "4")
                 {
-                    RegisterHotKey(this.cmode.Handle, 0, 0x0003, (uint)hot_key);
+                    RegisterHotKey(this.main.Handle, 0, 0x0003, (uint)hot_key);
                 }
                 else if (h1.ToString() == "5")
                 {
-                    RegisterHotKey(this.cmode.Handle, 0, 0x0006, (uint)hot_key);
+                    RegisterHotKey(this.main.Handle, 0, 0x0006, (uint)hot_key);
                 }//핫키에 상관 함수를 파악해 핫키(finalkey)설정//
                 else if (h1.ToString() == "6")
                 {
-                    RegisterHotKey(this.cmode.Handle, 0, 0x0005, (uint)hot_key);
+                    RegisterHotKey(this.main.Handle, 0, 0x0005, (uint)hot_key);
                 }
                 else if (h1.ToString() == "7")
                 {
-                    RegisterHotKey(this.cmode.Handle, 0, 0x0007, (uint)hot_key);
+                    RegisterHotKey(this.main.Handle, 0, 0x0007, (uint)hot_key);
                 }
                 else
                 {
@@ -389,45 +389,45 @@ namespace WhiteCapture
                 }
                 if (h3.ToString() == "0")
                 {
-                    RegisterHotKey(this.cmode.Handle, 1, 0x0000, (uint)hot_keyr3);
+                    RegisterHotKey(this.main.Handle, 1, 0x0000, (uint)hot_keyr3);
                 }
                 else if (h3.ToString() == "1")
                 {
-                    RegisterHotKey(this.cmode.Handle, 1, 0x0002, (uint)hot_keyr3);
+                    RegisterHotKey(this.main.Handle, 1, 0x0002, (uint)hot_keyr3);
                 }
                 else if (h3.ToString() == "2")
                 {
-                    RegisterHotKey(this.cmode.Handle, 1, 0x0001, (uint)hot_keyr3);
+                    RegisterHotKey(this.main.Handle, 1, 0x0001, (uint)hot_keyr3);
                 }
                 else if (h3.ToString() == "3")
                 {
-                    RegisterHotKey(this.cmode.Handle, 1, 0x0004, (uint)hot_keyr3);
+                    RegisterHotKey(this.main.Handle, 1, 0x0004, (uint)hot_keyr3);
                 }
                 else if (h3.ToString() == "4")
                 {
-                    RegisterHotKey(this.cmode.Handle, 1, 0x0003, (uint)hot_keyr3);
+                    RegisterHotKey(this.main.Handle, 1, 0x0003, (uint)hot_keyr3);
                 }
                 else if (h3.ToString() == "5")
                 {
-                    RegisterHotKey(this.cmode.Handle, 1, 0x0006, (uint)hot_keyr3);
+                    RegisterHotKey(this.main.Handle, 1, 0x0006, (uint)hot_keyr3);
                 }//핫키에 상관 함수를 파악해 핫키(rshitkey)설정//
                 else if (h3.ToString() == "6")
                 {
-                    RegisterHotKey(this.cmode.Handle, 1, 0x0005, (uint)hot_keyr3);
+                    RegisterHotKey(this.main.Handle, 1, 0x0005, (uint)hot_keyr3);
                 }
                 else if (h3.ToString() == "7")
                 {
-                    RegisterHotKey(this.cmode.Handle, 1, 0x0007, (uint)hot_keyr3);
+                    RegisterHotKey(this.main.Handle, 1, 0x0007, (uint)hot_keyr3);
                 }
                 else
                 {
                     MessageBox.Show("err: Hotkey does not exist (최근 캡처한 사진 띄우기 핫키가 설정 되어있지 않음.)\n혹은 설정파일 손상입니다. 재다운로드 해주세요.");
                 }
 
-                if (immidiate == 0)
+                if (immediate == 0)
                 {
                     Snapshot();
-                }else if (immidiate == 1)
+                }else if (immediate == 1)
                 {
                     SnapshotAndSave();
                 }
@@ -491,8 +491,8 @@ namespace WhiteCapture
                     g.CopyFromScreen(startPos.Left + GetSystemMetrics(76), startPos.Top + GetSystemMetrics(77), 0, 0,
                         startPos.Size);
                 }
-                bmpp = bmpSnapshot; 
-                cmode.LastImage(bmpp); //캡쳐한 사진을 최근 사진에 담음(여기서 할거지)
+                bmp = bmpSnapshot; 
+                main.LastImage(bmp); //캡쳐한 사진을 최근 사진에 담음(여기서 할거지)
                 try
                 {
                     for (var i = Application.OpenForms.Count - 1; i >= 0; i--)
@@ -511,12 +511,12 @@ namespace WhiteCapture
 
                 fl.Show(); //최근 사진 커스텀폼 출력진행
 
-                var uriString = new StringBuilder(255);
-                GetPrivateProfileString("SaveOpt", "Clip", "", uriString, 255,
+                var clip = new StringBuilder(255);
+                GetPrivateProfileString("SaveOpt", "Clip", "", clip, 255,
                     Application.StartupPath + "\\Options.ini");
-                if (uriString.ToString() == "1")
+                if (clip.ToString() == "1")
                 {
-                    Clipboard.SetImage(bmpp);
+                    Clipboard.SetImage(bmp);
                 }
 
 
@@ -567,17 +567,17 @@ namespace WhiteCapture
                         startPos.Size);
                 } //사진 캡션//
 
-                var uriString = new StringBuilder(255);
-                GetPrivateProfileString("SaveOpt", "OnlyClip", "", uriString, 255,
+                var onlyClip = new StringBuilder(255);
+                GetPrivateProfileString("SaveOpt", "OnlyClip", "", onlyClip, 255,
                     Application.StartupPath + "\\Options.ini");
                
-                if (uriString.ToString() == "0")
+                if (onlyClip.ToString() == "0")
                 {
                     SaveNow(bmpSnapshot);
-                    var uriStringezse = new StringBuilder(255);
-                    GetPrivateProfileString("SaveOpt", "Clip", "", uriStringezse, 255,
+                    var clip = new StringBuilder(255);
+                    GetPrivateProfileString("SaveOpt", "Clip", "", clip, 255,
                         Application.StartupPath + "\\Options.ini");
-                    if (uriStringezse.ToString() == "1")
+                    if (clip.ToString() == "1")
                     {
                         Clipboard.SetImage(bmpSnapshot);
                     }//클립보드에 복사할 것인가 말 것인가
@@ -601,7 +601,7 @@ namespace WhiteCapture
                 catch
                 {
                 }
-                cmode.LastImage(bmpSnapshot); //최근 항목 목록에 즉시 저장으로 저장한 사진을 발송(캡쳐한 사진을)
+                main.LastImage(bmpSnapshot); //최근 항목 목록에 즉시 저장으로 저장한 사진을 발송(캡쳐한 사진을)
                 GC.Collect();
             }
             catch (ArgumentException)
@@ -620,14 +620,14 @@ namespace WhiteCapture
             try
             {
                 var nameFormat = new StringBuilder(255);
-                var save_dir = new StringBuilder(255);
+                var savePath = new StringBuilder(255);
                 var fileFormat = new StringBuilder(255);
                 var sName = "Image_Err";
                 var fileExt = ".png";
                 var path = Application.StartupPath; //옵션값 맵핑하기
 
                 GetPrivateProfileString("SaveOpt", "nameFormat", "", nameFormat, 255, path + "\\Options.ini");
-                GetPrivateProfileString("SaveOpt", "savePath", "", save_dir, 255, path + "\\Options.ini");
+                GetPrivateProfileString("SaveOpt", "savePath", "", savePath, 255, path + "\\Options.ini");
                 GetPrivateProfileString("SaveOpt", "fileFormat", "", fileFormat, 255, path + "\\Options.ini"); //옵션값 가져오기
 
                 if (nameFormat.ToString() == "1")
@@ -667,20 +667,20 @@ namespace WhiteCapture
 
                 var desktopDir = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
 
-                var fileLocation = Path.Combine(save_dir.ToString(), sName + fileExt); //확장프로그램까지 포함한다+파일 이름
+                var fileLocation = Path.Combine(savePath.ToString(), sName + fileExt); //확장프로그램까지 포함한다+파일 이름
 
                 if (nameFormat.ToString() == "4")
                 {
-                    var dir_info = new DirectoryInfo(save_dir.ToString());
-                    var fileCounter = dir_info.GetFiles("*", SearchOption.AllDirectories);
-                    var counter = fileCounter.Length;
+                    var directory = new DirectoryInfo(savePath.ToString());
+                    var files = directory.GetFiles("*", SearchOption.AllDirectories);
+                    var counter = files.Length;
                     for (var i = 0; i <= counter; ++i)
                     {
-                        var kkk = i + 1;
-                        if (!File.Exists(Path.Combine(save_dir.ToString(), kkk.ToString() + fileExt)))
+                        var number = i + 1;
+                        if (!File.Exists(Path.Combine(savePath.ToString(), number.ToString() + fileExt)))
                         {
                             {
-                                fileLocation = Path.Combine(save_dir.ToString(), kkk.ToString() + fileExt);
+                                fileLocation = Path.Combine(savePath.ToString(), number.ToString() + fileExt);
                                 break;
                             }
                         }
@@ -689,10 +689,10 @@ namespace WhiteCapture
 
                 var DrawArea = new Bitmap(bmp);
 
-                var ted = new StringBuilder(255);
-                GetPrivateProfileString("Teduri", "thickness", "", ted, 255,
+                var thickness = new StringBuilder(255);
+                GetPrivateProfileString("Teduri", "thickness", "", thickness, 255,
                     Application.StartupPath + "\\Options.ini");
-                var tedtedted = ted.ToString();
+                var tedtedted = thickness.ToString();
 
                 var tedR = new StringBuilder(255);
                 var tedG = new StringBuilder(255);
@@ -705,16 +705,16 @@ namespace WhiteCapture
                 GetPrivateProfileString("Teduri", "colorB", "", tedB, 255,
                     Application.StartupPath + "\\Options.ini");
 
-                int.TryParse(tedR.ToString(), out var tedRRR); // 비었거나 숫자가 아닌 값은 0: 두께가 0이면 테두리 없음
-                int.TryParse(tedG.ToString(), out var tedGGG);
-                int.TryParse(tedB.ToString(), out var tedBBB);
+                int.TryParse(tedR.ToString(), out var red); // 비었거나 숫자가 아닌 값은 0: 두께가 0이면 테두리 없음
+                int.TryParse(tedG.ToString(), out var green);
+                int.TryParse(tedB.ToString(), out var blue);
 
-                if (int.TryParse(tedtedted, out var tedThickness) && tedThickness != 0)
+                if (int.TryParse(tedtedted, out var borderThickness) && borderThickness != 0)
                 {
-                    using (Graphics flag = Graphics.FromImage(DrawArea))
-                    using (var Rec_blue = new Pen(Color.FromArgb(tedRRR, tedGGG, tedBBB),
-                        tedThickness * 2f))
-                    flag.DrawRectangle(Rec_blue, 0, 0, DrawArea.Width, DrawArea.Height);
+                    using (Graphics g = Graphics.FromImage(DrawArea))
+                    using (var borderPen = new Pen(Color.FromArgb(red, green, blue),
+                        borderThickness * 2f))
+                    g.DrawRectangle(borderPen, 0, 0, DrawArea.Width, DrawArea.Height);
                 }
 
                 if (fileFormat.ToString() == "1")
@@ -753,7 +753,7 @@ namespace WhiteCapture
             {
                 if (m.WParam == (IntPtr)2) // ESC 
                     {
-                    SystemParametersInfo(SPI_SETMOUSESPEED, 0, result1, 0);
+                    SystemParametersInfo(SPI_SETMOUSESPEED, 0, mouseSpeed, 0);
                     try
                     {
                         for (var i = Application.OpenForms.Count - 1; i >= 0; i--)
@@ -788,35 +788,35 @@ namespace WhiteCapture
                     Keys hot_keyr3 = (Keys)converterr3.ConvertFromString(str4.ToString());
                     if (str1.ToString() == "0")
                     {
-                        RegisterHotKey(this.cmode.Handle, 0, 0x0000, (uint)hot_key);
+                        RegisterHotKey(this.main.Handle, 0, 0x0000, (uint)hot_key);
                     }
                     else if (str1.ToString() == "1")
                     {
-                        RegisterHotKey(this.cmode.Handle, 0, 0x0002, (uint)hot_key);
+                        RegisterHotKey(this.main.Handle, 0, 0x0002, (uint)hot_key);
                     }
                     else if (str1.ToString() == "2")
                     {
-                        RegisterHotKey(this.cmode.Handle, 0, 0x0001, (uint)hot_key);
+                        RegisterHotKey(this.main.Handle, 0, 0x0001, (uint)hot_key);
                     }
                     else if (str1.ToString() == "3")
                     {
-                        RegisterHotKey(this.cmode.Handle, 0, 0x0004, (uint)hot_key);
+                        RegisterHotKey(this.main.Handle, 0, 0x0004, (uint)hot_key);
                     }
                     else if (str1.ToString() == "4")
                     {
-                        RegisterHotKey(this.cmode.Handle, 0, 0x0003, (uint)hot_key);
+                        RegisterHotKey(this.main.Handle, 0, 0x0003, (uint)hot_key);
                     }
                     else if (str1.ToString() == "5")
                     {
-                        RegisterHotKey(this.cmode.Handle, 0, 0x0006, (uint)hot_key);
+                        RegisterHotKey(this.main.Handle, 0, 0x0006, (uint)hot_key);
                     }//핫키에 상관 함수를 파악해 핫키(finalkey)설정//
                     else if (str1.ToString() == "6")
                     {
-                        RegisterHotKey(this.cmode.Handle, 0, 0x0005, (uint)hot_key);
+                        RegisterHotKey(this.main.Handle, 0, 0x0005, (uint)hot_key);
                     }
                     else if (str1.ToString() == "7")
                     {
-                        RegisterHotKey(this.cmode.Handle, 0, 0x0007, (uint)hot_key);
+                        RegisterHotKey(this.main.Handle, 0, 0x0007, (uint)hot_key);
                     }
                     else
                     {
@@ -824,35 +824,35 @@ namespace WhiteCapture
                     }
                     if (str3.ToString() == "0")
                     {
-                        RegisterHotKey(this.cmode.Handle, 1, 0x0000, (uint)hot_keyr3);
+                        RegisterHotKey(this.main.Handle, 1, 0x0000, (uint)hot_keyr3);
                     }
                     else if (str3.ToString() == "1")
                     {
-                        RegisterHotKey(this.cmode.Handle, 1, 0x0002, (uint)hot_keyr3);
+                        RegisterHotKey(this.main.Handle, 1, 0x0002, (uint)hot_keyr3);
                     }
                     else if (str3.ToString() == "2")
                     {
-                        RegisterHotKey(this.cmode.Handle, 1, 0x0001, (uint)hot_keyr3);
+                        RegisterHotKey(this.main.Handle, 1, 0x0001, (uint)hot_keyr3);
                     }
                     else if (str3.ToString() == "3")
                     {
-                        RegisterHotKey(this.cmode.Handle, 1, 0x0004, (uint)hot_keyr3);
+                        RegisterHotKey(this.main.Handle, 1, 0x0004, (uint)hot_keyr3);
                     }
                     else if (str3.ToString() == "4")
                     {
-                        RegisterHotKey(this.cmode.Handle, 1, 0x0003, (uint)hot_keyr3);
+                        RegisterHotKey(this.main.Handle, 1, 0x0003, (uint)hot_keyr3);
                     }
                     else if (str3.ToString() == "5")
                     {
-                        RegisterHotKey(this.cmode.Handle, 1, 0x0006, (uint)hot_keyr3);
+                        RegisterHotKey(this.main.Handle, 1, 0x0006, (uint)hot_keyr3);
                     }//핫키에 상관 함수를 파악해 핫키(rshitkey)설정//
                     else if (str3.ToString() == "6")
                     {
-                        RegisterHotKey(this.cmode.Handle, 1, 0x0005, (uint)hot_keyr3);
+                        RegisterHotKey(this.main.Handle, 1, 0x0005, (uint)hot_keyr3);
                     }
                     else if (str3.ToString() == "7")
                     {
-                        RegisterHotKey(this.cmode.Handle, 1, 0x0007, (uint)hot_keyr3);
+                        RegisterHotKey(this.main.Handle, 1, 0x0007, (uint)hot_keyr3);
                     }
                     else
                     {
@@ -901,8 +901,8 @@ namespace WhiteCapture
                         {
                             g.CopyFromScreen(0, 0, 0, 0, new Size(Screen.PrimaryScreen.Bounds.Width, Screen.PrimaryScreen.Bounds.Height));
                         }
-                        bmpp = bmpSnapshot;
-                        cmode.LastImage(bmpp); //캡쳐한 사진을 최근 사진에 담음(여기서 할거지
+                        bmp = bmpSnapshot;
+                        main.LastImage(bmp); //캡쳐한 사진을 최근 사진에 담음(여기서 할거지
                         try
                         {
                             for (var i = Application.OpenForms.Count - 1; i >= 0; i--)
@@ -916,17 +916,17 @@ namespace WhiteCapture
                         catch
                         {
                         }
-                        var uriString = new StringBuilder(255);
-                        GetPrivateProfileString("SaveOpt", "Clip", "", uriString, 255,
+                        var clip = new StringBuilder(255);
+                        GetPrivateProfileString("SaveOpt", "Clip", "", clip, 255,
                             Application.StartupPath + "\\Options.ini");
-                        if (uriString.ToString() == "1")
+                        if (clip.ToString() == "1")
                         {
-                            Clipboard.SetImage(bmpp);
+                            Clipboard.SetImage(bmp);
                         }
 
                         SaveNow(bmpSnapshot);
 
-                        SystemParametersInfo(SPI_SETMOUSESPEED, 0, result1, 0);
+                        SystemParametersInfo(SPI_SETMOUSESPEED, 0, mouseSpeed, 0);
                         try
                         {
                             for (var i = Application.OpenForms.Count - 1; i >= 0; i--)
@@ -961,35 +961,35 @@ namespace WhiteCapture
                         Keys hot_keyr3 = (Keys)converterr3.ConvertFromString(str4.ToString());
                         if (str1.ToString() == "0")
                         {
-                            RegisterHotKey(this.cmode.Handle, 0, 0x0000, (uint)hot_key);
+                            RegisterHotKey(this.main.Handle, 0, 0x0000, (uint)hot_key);
                         }
                         else if (str1.ToString() == "1")
                         {
-                            RegisterHotKey(this.cmode.Handle, 0, 0x0002, (uint)hot_key);
+                            RegisterHotKey(this.main.Handle, 0, 0x0002, (uint)hot_key);
                         }
                         else if (str1.ToString() == "2")
                         {
-                            RegisterHotKey(this.cmode.Handle, 0, 0x0001, (uint)hot_key);
+                            RegisterHotKey(this.main.Handle, 0, 0x0001, (uint)hot_key);
                         }
                         else if (str1.ToString() == "3")
                         {
-                            RegisterHotKey(this.cmode.Handle, 0, 0x0004, (uint)hot_key);
+                            RegisterHotKey(this.main.Handle, 0, 0x0004, (uint)hot_key);
                         }
                         else if (str1.ToString() == "4")
                         {
-                            RegisterHotKey(this.cmode.Handle, 0, 0x0003, (uint)hot_key);
+                            RegisterHotKey(this.main.Handle, 0, 0x0003, (uint)hot_key);
                         }
                         else if (str1.ToString() == "5")
                         {
-                            RegisterHotKey(this.cmode.Handle, 0, 0x0006, (uint)hot_key);
+                            RegisterHotKey(this.main.Handle, 0, 0x0006, (uint)hot_key);
                         }//핫키에 상관 함수를 파악해 핫키(finalkey)설정//
                         else if (str1.ToString() == "6")
                         {
-                            RegisterHotKey(this.cmode.Handle, 0, 0x0005, (uint)hot_key);
+                            RegisterHotKey(this.main.Handle, 0, 0x0005, (uint)hot_key);
                         }
                         else if (str1.ToString() == "7")
                         {
-                            RegisterHotKey(this.cmode.Handle, 0, 0x0007, (uint)hot_key);
+                            RegisterHotKey(this.main.Handle, 0, 0x0007, (uint)hot_key);
                         }
                         else
                         {
@@ -997,35 +997,35 @@ namespace WhiteCapture
                         }
                         if (str3.ToString() == "0")
                         {
-                            RegisterHotKey(this.cmode.Handle, 1, 0x0000, (uint)hot_keyr3);
+                            RegisterHotKey(this.main.Handle, 1, 0x0000, (uint)hot_keyr3);
                         }
                         else if (str3.ToString() == "1")
                         {
-                            RegisterHotKey(this.cmode.Handle, 1, 0x0002, (uint)hot_keyr3);
+                            RegisterHotKey(this.main.Handle, 1, 0x0002, (uint)hot_keyr3);
                         }
                         else if (str3.ToString() == "2")
                         {
-                            RegisterHotKey(this.cmode.Handle, 1, 0x0001, (uint)hot_keyr3);
+                            RegisterHotKey(this.main.Handle, 1, 0x0001, (uint)hot_keyr3);
                         }
                         else if (str3.ToString() == "3")
                         {
-                            RegisterHotKey(this.cmode.Handle, 1, 0x0004, (uint)hot_keyr3);
+                            RegisterHotKey(this.main.Handle, 1, 0x0004, (uint)hot_keyr3);
                         }
                         else if (str3.ToString() == "4")
                         {
-                            RegisterHotKey(this.cmode.Handle, 1, 0x0003, (uint)hot_keyr3);
+                            RegisterHotKey(this.main.Handle, 1, 0x0003, (uint)hot_keyr3);
                         }
                         else if (str3.ToString() == "5")
                         {
-                            RegisterHotKey(this.cmode.Handle, 1, 0x0006, (uint)hot_keyr3);
+                            RegisterHotKey(this.main.Handle, 1, 0x0006, (uint)hot_keyr3);
                         }//핫키에 상관 함수를 파악해 핫키(rshitkey)설정//
                         else if (str3.ToString() == "6")
                         {
-                            RegisterHotKey(this.cmode.Handle, 1, 0x0005, (uint)hot_keyr3);
+                            RegisterHotKey(this.main.Handle, 1, 0x0005, (uint)hot_keyr3);
                         }
                         else if (str3.ToString() == "7")
                         {
-                            RegisterHotKey(this.cmode.Handle, 1, 0x0007, (uint)hot_keyr3);
+                            RegisterHotKey(this.main.Handle, 1, 0x0007, (uint)hot_keyr3);
                         }
                         else
                         {
@@ -1055,7 +1055,7 @@ namespace WhiteCapture
                     catch
                     {
                     }
-                    WindowCap wc = new WindowCap(cmode);
+                    WindowCap wc = new WindowCap(main);
                     wc.Show();
                     Dispose();
                     GC.Collect();
@@ -1112,7 +1112,7 @@ namespace WhiteCapture
         {
             if (e.KeyCode == Keys.ControlKey)
             {
-                CaptureMode.SystemParametersInfo(SPI_SETMOUSESPEED, 0, result1, 0);
+                CaptureMode.SystemParametersInfo(SPI_SETMOUSESPEED, 0, mouseSpeed, 0);
             }
         }
 

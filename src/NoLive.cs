@@ -9,7 +9,7 @@ namespace WhiteCapture
         public NoLive(CaptureMode cmode)
         {
             InitializeComponent();
-            pictureBox1.Image = new Bitmap(cmode.bmpp); //캡처 모드가 원본을 바로 지우므로 복사해 둠
+            pictureBox1.Image = new Bitmap(cmode.bmp); //캡처 모드가 원본을 바로 지우므로 복사해 둠
             Location = cmode.Location;
             ClientSize = cmode.ClientSize;
         }

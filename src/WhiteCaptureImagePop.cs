@@ -329,8 +329,8 @@ namespace WhiteCapture
             InitializeComponent();
             cmode = _cmode;
 
-            Image img = cmode.bmpp;
-            // The capture bitmap is copied, so later drawing never touches cmode.bmpp. The Main
+            Image img = cmode.bmp;
+            // The capture bitmap is copied, so later drawing never touches cmode.bmp. The Main
             // and WindowCap constructors instead share the caller's image object.
             pictureBox1.Image = (Image)(new Bitmap(img));
 
