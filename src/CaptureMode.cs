@@ -168,8 +168,7 @@ namespace WhiteCapture
                     bmp = bmpSnapshot;
 
 
-                    var nn = new NoLive(this);
-                    nn.Show();
+                    new NoLive(this).Show();
                     bmpSnapshot.Dispose();
                     Application.OpenForms["NoLive"].Activate();
                 }
@@ -183,8 +182,7 @@ namespace WhiteCapture
             }
 
 
-            Cursor c = new Cursor(CaptureMode.LoadCursorFromFile(Path.Combine(Application.StartupPath, "Type11.cur")));
-            Cursor = c;
+            Cursor = new Cursor(LoadCursorFromFile(Path.Combine(Application.StartupPath, "Type11.cur")));
 
             RegisterHotKey(this.Handle, 4, 0x0000, (uint)Keys.A);
             RegisterHotKey(this.Handle, 5, 0x0000, (uint)Keys.W);
@@ -492,7 +490,7 @@ namespace WhiteCapture
                         startPos.Size);
                 }
                 bmp = bmpSnapshot; 
-                main.LastImage(bmp); //캡쳐한 사진을 최근 사진에 담음(여기서 할거지)
+                main.LastImage(bmp); //캡쳐한 사진을 최근 사진에 담음
                 try
                 {
                     for (var i = Application.OpenForms.Count - 1; i >= 0; i--)
@@ -506,10 +504,9 @@ namespace WhiteCapture
                 catch
                 {
                 }
-                var fl = new WhiteCaptureImagePop(this);
+                new WhiteCaptureImagePop(this).Show(); //최근 사진 커스텀폼 출력진행
 
 
-                fl.Show(); //최근 사진 커스텀폼 출력진행
 
                 var clip = new StringBuilder(255);
                 GetPrivateProfileString("SaveOpt", "Clip", "", clip, 255,
@@ -525,7 +522,7 @@ namespace WhiteCapture
             {
                 return;
             }
-            catch (System.ComponentModel.Win32Exception E)
+            catch (Win32Exception)
             {
 
                 MessageBox.Show("인증,결제,저작권 관련 사진은 캡처가 되지 않습니다.\n관련된 창을 종료 후 다시 시도해주세요.\n\n증상이 계속된다면 support@mail.example으로 연락 부탁드립니다.\n\n(이 창은 엔터 키를 누르면 닫힙니다.");
@@ -585,8 +582,7 @@ namespace WhiteCapture
                 else
                 {
                     Clipboard.SetImage(bmpSnapshot);
-                    check ch = new check();
-                    ch.Show();
+                    new check().Show();
                 }//즉시 저장에서 바로 클립보드로 복사할 경우 재확인
                 try
                 {
@@ -608,7 +604,7 @@ namespace WhiteCapture
             {
                 return;
             }
-            catch (System.ComponentModel.Win32Exception E)
+            catch (Win32Exception)
             {
               
                 MessageBox.Show("인증,결제,저작권 관련 사진은 캡처가 되지 않습니다.\n관련된 창을 종료 후 다시 시도해주세요.\n\n증상이 계속된다면 support@mail.example으로 연락 부탁드립니다.\n\n(이 창은 엔터 키를 누르면 닫힙니다.)");
@@ -692,7 +688,6 @@ namespace WhiteCapture
                 var thickness = new StringBuilder(255);
                 GetPrivateProfileString("Teduri", "thickness", "", thickness, 255,
                     Application.StartupPath + "\\Options.ini");
-                var tedtedted = thickness.ToString();
 
                 var tedR = new StringBuilder(255);
                 var tedG = new StringBuilder(255);
@@ -709,7 +704,7 @@ namespace WhiteCapture
                 int.TryParse(tedG.ToString(), out var green);
                 int.TryParse(tedB.ToString(), out var blue);
 
-                if (int.TryParse(tedtedted, out var borderThickness) && borderThickness != 0)
+                if (int.TryParse(thickness.ToString(), out var borderThickness) && borderThickness != 0)
                 {
                     using (Graphics g = Graphics.FromImage(DrawArea))
                     using (var borderPen = new Pen(Color.FromArgb(red, green, blue),
@@ -736,8 +731,7 @@ namespace WhiteCapture
                 DrawArea.Dispose();
 
 
-                check c = new check();
-                c.Show();
+                new check().Show();
             }
             catch
             {
@@ -902,7 +896,7 @@ namespace WhiteCapture
                             g.CopyFromScreen(0, 0, 0, 0, new Size(Screen.PrimaryScreen.Bounds.Width, Screen.PrimaryScreen.Bounds.Height));
                         }
                         bmp = bmpSnapshot;
-                        main.LastImage(bmp); //캡쳐한 사진을 최근 사진에 담음(여기서 할거지
+                        main.LastImage(bmp); //캡쳐한 사진을 최근 사진에 담음
                         try
                         {
                             for (var i = Application.OpenForms.Count - 1; i >= 0; i--)
@@ -1055,8 +1049,7 @@ namespace WhiteCapture
                     catch
                     {
                     }
-                    WindowCap wc = new WindowCap(main);
-                    wc.Show();
+                    new WindowCap(main).Show();
                     Dispose();
                     GC.Collect();
                 }
@@ -1095,8 +1088,7 @@ namespace WhiteCapture
             int logicalScreenHeight = GetDeviceCaps(desktop, (int)DeviceCap.VERTRES);
             int physicalScreenHeight = GetDeviceCaps(desktop, (int)DeviceCap.DESKTOPVERTRES);
 
-            float screenScalingFactor = (float)physicalScreenHeight / (float)logicalScreenHeight;
-            return screenScalingFactor; // 1.25 = 125%
+            return (float)physicalScreenHeight / logicalScreenHeight; // 1.25 = 125%
         }
 
         public void CaptureMode_KeyDown(object sender, KeyEventArgs e)
@@ -1104,7 +1096,7 @@ namespace WhiteCapture
 
             if (((e.Modifiers & Keys.Control) == Keys.Control))
             {
-                CaptureMode.SystemParametersInfo(SPI_SETMOUSESPEED, 0, 1, 0);
+                SystemParametersInfo(SPI_SETMOUSESPEED, 0, 1, 0);
             }
         }
 
@@ -1112,7 +1104,7 @@ namespace WhiteCapture
         {
             if (e.KeyCode == Keys.ControlKey)
             {
-                CaptureMode.SystemParametersInfo(SPI_SETMOUSESPEED, 0, mouseSpeed, 0);
+                SystemParametersInfo(SPI_SETMOUSESPEED, 0, mouseSpeed, 0);
             }
         }
 
