@@ -64,30 +64,29 @@ namespace WhiteCapture
                 DwmIsCompositionEnabled(ref enabled);
                 // A non-zero HRESULT leaves enabled at 0. The result is then treated as "no
                 // composition", and the class drop shadow is used.
-                return (enabled == 1) ? true : false;
+                return enabled == 1;
             }
             return false;
         }
 
         protected override void WndProc(ref Message m)
         {
-            int msg = m.Msg;
             // While composition is on, every non-client paint re-applies DWM attribute 2 with
             // value 2 and extends the frame by 1px at the bottom. This lets DWM draw a shadow
             // around the borderless form. When composition is off, CS_DROPSHADOW in CreateParams
             // is used instead.
-            if (msg == WM_NCPAINT && m_aeroEnabled)
+            if (m.Msg == WM_NCPAINT && m_aeroEnabled)
             {
                 int val = 2;
                 DwmSetWindowAttribute(Handle, 2, ref val, 4);
-                MARGINS arg25 = new MARGINS
+                MARGINS margins = new MARGINS
                 {
                     bottomHeight = 1,
                     leftWidth = 0,
                     rightWidth = 0,
                     topHeight = 0
                 };
-                DwmExtendFrameIntoClientArea(Handle, ref arg25);
+                DwmExtendFrameIntoClientArea(Handle, ref margins);
             }
             base.WndProc(ref m);
             // The default hit test runs first. Any hit on the client area is then reported as the
@@ -329,10 +328,9 @@ namespace WhiteCapture
             InitializeComponent();
             cmode = _cmode;
 
-            Image img = cmode.bmp;
             // The capture bitmap is copied, so later drawing never touches cmode.bmp. The Main
             // and WindowCap constructors instead share the caller's image object.
-            pictureBox1.Image = (Image)(new Bitmap(img));
+            pictureBox1.Image = new Bitmap(cmode.bmp);
 
             // Setting ShowInTaskbar to true and then false forces the handle to be recreated
             // twice. The form still ends up hidden from the taskbar, and CreateParams is evaluated
@@ -346,8 +344,7 @@ namespace WhiteCapture
             InitializeComponent();
             main = _main;
 
-            Image img = main.lastImage;
-            pictureBox1.Image = (Image)img;
+            pictureBox1.Image = main.lastImage;
         }
 
         public WhiteCaptureImagePop(WindowCap _wincap)
@@ -355,8 +352,7 @@ namespace WhiteCapture
             InitializeComponent();
             wincap = _wincap;
 
-            Image img = wincap.bmp;
-            pictureBox1.Image = (Image)img;
+            pictureBox1.Image = wincap.bmp;
         }
 
         private void pictureBox1_Paint(object sender, PaintEventArgs e)
@@ -415,8 +411,8 @@ namespace WhiteCapture
                 }
                 else if (isEdit == true)
                 {
-                    size = child2.pensize.Value;
-                    color = child2.cl;
+                    size = editGuide.pensize.Value;
+                    color = editGuide.cl;
                     // The stored previous point is offset by half the pen size. MouseMove
                     // subtracts the same offset again, so strokes join at the actual cursor
                     // position.
@@ -432,11 +428,11 @@ namespace WhiteCapture
 
                     // EditSelect.modeset: 1 is free pen, 2 is rectangle (anchor in rect.Location),
                     // 3 is line (start in shapeX/shapeY).
-                    if (child.modeset == 2)
+                    if (editSelect.modeset == 2)
                     {
                         rect.Location = e.Location;
                     }
-                    else if (child.modeset == 3)
+                    else if (editSelect.modeset == 3)
                     {
                         shapeX = e.Location.X;
                         shapeY = e.Location.Y;
@@ -569,7 +565,7 @@ namespace WhiteCapture
                     if ((e.Button & MouseButtons.Left) == MouseButtons.Left)
                     {
                         
-                        if (child.modeset == 1)
+                        if (editSelect.modeset == 1)
                         {
                             using (g = Graphics.FromImage(bmp))
                             {
@@ -581,7 +577,7 @@ namespace WhiteCapture
                             prevY = e.Y + (size / 2);
                         }
 
-                        else if (child.modeset == 2)
+                        else if (editSelect.modeset == 2)
                         {
                             // The rectangle is normalised so that width and height never go
                             // negative. The top-left corner is the smaller of the anchor and the
@@ -611,7 +607,7 @@ namespace WhiteCapture
                             lr = 1;
                             this.pictureBox1.Invalidate();
                         }
-                        else if (child.modeset == 3)
+                        else if (editSelect.modeset == 3)
                         {
                             width = e.Location.X;
                             height = e.Location.Y;
@@ -622,7 +618,7 @@ namespace WhiteCapture
 
                     else if ((e.Button & MouseButtons.Right) == MouseButtons.Right)
                     {
-                        if (child.modeset == 1)
+                        if (editSelect.modeset == 1)
                         {
                             // A right drag in pen mode erases: it copies a 2*size square around
                             // the cursor back from nowimg, which is the image as it was when
@@ -635,7 +631,7 @@ namespace WhiteCapture
                             this.pictureBox1.Image = bmp;
                         }
 
-                        else if (child.modeset == 2)
+                        else if (editSelect.modeset == 2)
                         {
                             if (e.Location.X < rect.Location.X)
                             {
@@ -685,8 +681,8 @@ namespace WhiteCapture
                     Rectangle bounds = Screen.PrimaryScreen.Bounds;
                     // A release outside a 350x72 band centred at the top of the primary screen
                     // closes the ActionSelect bar. This band is assumed to be where the bar sits.
-                    int X0 = bounds.Width / 2 - 175;
-                    if ((Control.MousePosition.X < X0) || (Control.MousePosition.X > X0 + 350) || (Control.MousePosition.Y > 72))
+                    int barLeft = bounds.Width / 2 - 175;
+                    if ((Control.MousePosition.X < barLeft) || (Control.MousePosition.X > barLeft + 350) || (Control.MousePosition.Y > 72))
                     {
                         Application.OpenForms["ActionSelect"].Dispose();
                     }
@@ -696,7 +692,7 @@ namespace WhiteCapture
                 }
                 else if (isEdit == true)
                 {
-                    if (child.modeset == 2)
+                    if (editSelect.modeset == 2)
                     {
                         // Only one of these branches can commit, because each resets lr to 0. The
                         // shape is written into bmp, so it becomes part of the image.
@@ -724,7 +720,7 @@ namespace WhiteCapture
                         lr = 0;
                         this.pictureBox1.Invalidate();
                     }
-                    else if (child.modeset == 3)
+                    else if (editSelect.modeset == 3)
                     {
                         if (lr == 5)
                         {
@@ -754,8 +750,7 @@ namespace WhiteCapture
 
         private void toolStripMenuItem1_Click(object sender, EventArgs e)
         {
-            code wincode = new code();
-            wincode.Show();
+            new code().Show();
         }
 
         private static DateTime Delay(int MS)
@@ -788,11 +783,10 @@ namespace WhiteCapture
             // has the same title, so it can close itself as well. Pop-ups beyond 50 stay open.
             for (int i = 0; i < 50; i++)
             {
-                IntPtr MyForm = FindWindow(null, "WhiteCaptureImagePop");
-                // FindWindow returns IntPtr.Zero when nothing is found, and its ToString is "0".
-                if (MyForm.ToString() != "0")
+                IntPtr popup = FindWindow(null, "WhiteCaptureImagePop");
+                if (popup != IntPtr.Zero)
                 {
-                    SendMessage(MyForm, 0x10, 0, 0);
+                    SendMessage(popup, 0x10, 0, 0);
                 }
             }
             GC.Collect();
@@ -959,7 +953,7 @@ namespace WhiteCapture
                 // fileFormat "2" this becomes "<savePath>/2024-01-31-09-05-07.jpg" at that moment.
                 // Two saves within the same second produce the same name, and the second
                 // overwrites the first.
-                string NoSave = Path.Combine(savePath.ToString(), name + format);
+                string fileLocation = Path.Combine(savePath.ToString(), name + format);
 
                 // With nameFormat "4" the image gets the first free number 1, 2, 3… in savePath.
                 // The loop runs up to FileCount+1 candidates, and FileCount counts files in all
@@ -970,10 +964,10 @@ namespace WhiteCapture
                     int FileCount = Directory.GetFiles(savePath.ToString(), "*", SearchOption.AllDirectories).Length;
                     for (int i = 0; i <= FileCount; i++)
                     {
-                        int ii = i + 1;
-                        if (File.Exists(Path.Combine(savePath.ToString(), ii.ToString() + format)) == false)
+                        int number = i + 1;
+                        if (File.Exists(Path.Combine(savePath.ToString(), number.ToString() + format)) == false)
                         {
-                            NoSave = Path.Combine(savePath.ToString(), ii.ToString() + format);
+                            fileLocation = Path.Combine(savePath.ToString(), number.ToString() + format);
                             break;
                         }
                     }
@@ -981,9 +975,8 @@ namespace WhiteCapture
 
                 Bitmap image = new Bitmap(pictureBox1.Image);
 
-                StringBuilder sb2 = new StringBuilder(255);
-                GetPrivateProfileString("Teduri", "thickness", "", sb2, 255, Application.StartupPath + @"\Options.ini");
-                string mssss = Convert.ToString(sb2);
+                StringBuilder thickness = new StringBuilder(255);
+                GetPrivateProfileString("Teduri", "thickness", "", thickness, 255, Application.StartupPath + @"\Options.ini");
 
                 StringBuilder R = new StringBuilder(255);
                 StringBuilder G = new StringBuilder(255);
@@ -992,47 +985,46 @@ namespace WhiteCapture
                 GetPrivateProfileString("Teduri", "colorG", "", G, 255, Application.StartupPath + @"\Options.ini");
                 GetPrivateProfileString("Teduri", "colorB", "", B, 255, Application.StartupPath + @"\Options.ini");
 
-                int.TryParse(R.ToString(), out int output1);
-                int.TryParse(G.ToString(), out int output2);
-                int.TryParse(B.ToString(), out int output3);
+                int.TryParse(R.ToString(), out int red);
+                int.TryParse(G.ToString(), out int green);
+                int.TryParse(B.ToString(), out int blue);
                 // A missing or non-numeric thickness, colorR, colorG or colorB reads as 0, so a
                 // missing thickness means no border. The pen width is twice the thickness, because
                 // DrawRectangle at (0,0,Width,Height) centres the stroke on the edge and half of it
                 // falls outside the bitmap. For example, a thickness of 3 gives a 6px pen, and
                 // about 3px of it stays visible on each side.
-                if (int.TryParse(mssss, out int thickness) && thickness != 0)
+                if (int.TryParse(thickness.ToString(), out int borderThickness) && borderThickness != 0)
                 {
                     using (Graphics g2 = Graphics.FromImage(image))
-                    using (Pen pen = new Pen(Color.FromArgb(output1, output2, output3), thickness * 2))
+                    using (Pen pen = new Pen(Color.FromArgb(red, green, blue), borderThickness * 2))
                     g2.DrawRectangle(pen, 0, 0, image.Width, image.Height);
                 }
 
                 if (fileFormat.ToString() == "1")
                 {
-                    image.Save(NoSave, System.Drawing.Imaging.ImageFormat.Png);
+                    image.Save(fileLocation, System.Drawing.Imaging.ImageFormat.Png);
                 }
                 else if (fileFormat.ToString() == "2")
                 {
-                    image.Save(NoSave, System.Drawing.Imaging.ImageFormat.Jpeg);
+                    image.Save(fileLocation, System.Drawing.Imaging.ImageFormat.Jpeg);
                 }
                 else if (fileFormat.ToString() == "3")
                 {
-                    image.Save(NoSave, System.Drawing.Imaging.ImageFormat.Bmp);
+                    image.Save(fileLocation, System.Drawing.Imaging.ImageFormat.Bmp);
                 }
                 else
                 {
-                    image.Save(NoSave, System.Drawing.Imaging.ImageFormat.Png);
+                    image.Save(fileLocation, System.Drawing.Imaging.ImageFormat.Png);
                 }
                 image.Dispose();
 
-                check i_dont_even_want = new check();
-                i_dont_even_want.Show();
+                new check().Show();
             }
             catch
             {
                 MessageBox.Show("저장 경로가 이동 되었거나 삭제 됐습니다.\n설정에서 경로를 다시 지정 해주세요.\n\n이미지는 바탕화면에 저장해두겠습니다. :)");
-                string SaveDAta = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
-                this.pictureBox1.Image.Save(Path.Combine(SaveDAta, "저장_경로를_설정_해주세요.png"), ImageFormat.Png);
+                string desktopDir = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
+                this.pictureBox1.Image.Save(Path.Combine(desktopDir, "저장_경로를_설정_해주세요.png"), ImageFormat.Png);
             }
             GC.Collect();
         }
@@ -1041,9 +1033,8 @@ namespace WhiteCapture
         {
             Bitmap image = new Bitmap(pictureBox1.Image);
 
-            StringBuilder sb2 = new StringBuilder(255);
-            GetPrivateProfileString("Teduri", "thickness", "", sb2, 255, Application.StartupPath + @"\Options.ini");
-            string mssss = Convert.ToString(sb2);
+            StringBuilder thickness = new StringBuilder(255);
+            GetPrivateProfileString("Teduri", "thickness", "", thickness, 255, Application.StartupPath + @"\Options.ini");
 
             StringBuilder R = new StringBuilder(255);
             StringBuilder G = new StringBuilder(255);
@@ -1052,13 +1043,13 @@ namespace WhiteCapture
             GetPrivateProfileString("Teduri", "colorG", "", G, 255, Application.StartupPath + @"\Options.ini");
             GetPrivateProfileString("Teduri", "colorB", "", B, 255, Application.StartupPath + @"\Options.ini");
 
-            int.TryParse(R.ToString(), out int output1);
-            int.TryParse(G.ToString(), out int output2);
-            int.TryParse(B.ToString(), out int output3);
-            if (int.TryParse(mssss, out int thickness) && thickness != 0)
+            int.TryParse(R.ToString(), out int red);
+            int.TryParse(G.ToString(), out int green);
+            int.TryParse(B.ToString(), out int blue);
+            if (int.TryParse(thickness.ToString(), out int borderThickness) && borderThickness != 0)
             {
                 using (Graphics g2 = Graphics.FromImage(image))
-                using (Pen pen = new Pen(Color.FromArgb(output1, output2, output3), thickness * 2))
+                using (Pen pen = new Pen(Color.FromArgb(red, green, blue), borderThickness * 2))
                 g2.DrawRectangle(pen, 0, 0, image.Width, image.Height);
             }
 
@@ -1075,8 +1066,7 @@ namespace WhiteCapture
                 string ext = Path.GetExtension(sfd.FileName).ToLower();
                 int type = ext == ".png" ? 1 : ext == ".jpg" || ext == ".jpeg" ? 2 : ext == ".bmp" ? 3 : sfd.FilterIndex;
                 image.Save(sfd.FileName, type == 2 ? ImageFormat.Jpeg : type == 3 ? ImageFormat.Bmp : ImageFormat.Png);
-                check i_dont_even_want = new check();
-                i_dont_even_want.Show();
+                new check().Show();
             }
             image.Dispose();
             GC.Collect();
@@ -1104,11 +1094,11 @@ namespace WhiteCapture
             // restores from it.
             nowimg = new Bitmap(pictureBox1.Image);
 
-            child = new EditSelect(this);
-            child.Show();
+            editSelect = new EditSelect(this);
+            editSelect.Show();
 
-            child2 = new EditGuide(this);
-            child2.Show();
+            editGuide = new EditGuide(this);
+            editGuide.Show();
         }
 
         private void ImageTool_Opening(object sender, System.ComponentModel.CancelEventArgs e)
@@ -1123,8 +1113,8 @@ namespace WhiteCapture
 
         public Image nowimg;
 
-        private EditSelect child = null;
-        private EditGuide child2 = null;
+        private EditSelect editSelect = null;
+        private EditGuide editGuide = null;
 
         private System.ComponentModel.IContainer components = null;
 
