@@ -27,7 +27,7 @@ namespace WhiteCapture
             timer1.Stop();
             var target = new[] { pictureBox1, pictureBox2, pictureBox3 };
             var menu = new[] { "삭제", "save", "save" };
-            var item = new[] { "이이미지만ToolStripMenuItem", "다른이름으로저장ToolStripMenuItem", "다른이름으로저장ToolStripMenuItem1" };
+            var item = new[] { "이이미지만ToolStripMenuItem", "빠른저장ToolStripMenuItem", "다른이름으로저장ToolStripMenuItem1" };
             for (var i = 0; i < 3; i++)
             {
                 if (target[i].RectangleToScreen(target[i].ClientRectangle).Contains(Control.MousePosition))

@@ -893,7 +893,7 @@ namespace WhiteCapture
             
         }
 
-        private void 다른이름으로저장ToolStripMenuItem_Click(object sender, EventArgs e)
+        private void 빠른저장ToolStripMenuItem_Click(object sender, EventArgs e)
         {
             try
             {
@@ -1141,7 +1141,7 @@ namespace WhiteCapture
             this.이이미지만ToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.모든이미지ToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.save = new System.Windows.Forms.ToolStripMenuItem();
-            this.다른이름으로저장ToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.빠른저장ToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.다른이름으로저장ToolStripMenuItem1 = new System.Windows.Forms.ToolStripMenuItem();
             this.Edit = new System.Windows.Forms.ToolStripMenuItem();
             this.copy = new System.Windows.Forms.ToolStripMenuItem();
@@ -1214,19 +1214,19 @@ namespace WhiteCapture
             // save
             // 
             this.save.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.다른이름으로저장ToolStripMenuItem,
+            this.빠른저장ToolStripMenuItem,
             this.다른이름으로저장ToolStripMenuItem1});
             this.save.Name = "save";
             this.save.Size = new System.Drawing.Size(101, 22);
             this.save.Text = "저장";
             this.save.Click += new System.EventHandler(this.save_Click);
             // 
-            // 다른이름으로저장ToolStripMenuItem
+            // 빠른저장ToolStripMenuItem
             // 
-            this.다른이름으로저장ToolStripMenuItem.Name = "다른이름으로저장ToolStripMenuItem";
-            this.다른이름으로저장ToolStripMenuItem.Size = new System.Drawing.Size(178, 22);
-            this.다른이름으로저장ToolStripMenuItem.Text = "빠른 저장";
-            this.다른이름으로저장ToolStripMenuItem.Click += new System.EventHandler(this.다른이름으로저장ToolStripMenuItem_Click);
+            this.빠른저장ToolStripMenuItem.Name = "빠른저장ToolStripMenuItem";
+            this.빠른저장ToolStripMenuItem.Size = new System.Drawing.Size(178, 22);
+            this.빠른저장ToolStripMenuItem.Text = "빠른 저장";
+            this.빠른저장ToolStripMenuItem.Click += new System.EventHandler(this.빠른저장ToolStripMenuItem_Click);
             // 
             // 다른이름으로저장ToolStripMenuItem1
             // 
@@ -1339,7 +1339,7 @@ namespace WhiteCapture
         private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem6;
         private System.Windows.Forms.ToolStripMenuItem copy;
         private System.Windows.Forms.ToolStripMenuItem save;
-        private System.Windows.Forms.ToolStripMenuItem 다른이름으로저장ToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem 빠른저장ToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem 다른이름으로저장ToolStripMenuItem1;
         private System.Windows.Forms.ToolStripMenuItem Edit;
         private System.Windows.Forms.ToolStripSeparator toolStripSeparator1;

@@ -57,7 +57,7 @@ namespace WhiteCapture.Tests
         {
             Options("nameFormat=4", "fileFormat=2", "thickness=3", "colorG=255");
             File.WriteAllText(Path.Combine(SaveDir, "1.jpg"), "");
-            Click(Pin(), "save", "다른이름으로저장ToolStripMenuItem");
+            Click(Pin(), "save", "빠른저장ToolStripMenuItem");
 
             var file = Path.Combine(SaveDir, "2.jpg");
             Assert.Equal("jpg", Magic(file));
@@ -75,7 +75,7 @@ namespace WhiteCapture.Tests
         {
             Options("savePath=" + Path.Combine(SaveDir, "gone"));
             var pop = Pin();
-            Assert.NotNull(Modal(() => Click(pop, "save", "다른이름으로저장ToolStripMenuItem")));
+            Assert.NotNull(Modal(() => Click(pop, "save", "빠른저장ToolStripMenuItem")));
             Assert.Equal("png", Magic(Path.Combine(DesktopDir, "저장_경로를_설정_해주세요.png")));
         }
 
