@@ -423,7 +423,7 @@ namespace WhiteCapture
                     ppen = new Pen(color, size);
                     brush = new SolidBrush(color);
                     // The new bmp is a copy of what is on screen when the press happens. Every
-                    // stroke, and every erase through nowimg, builds on this copy.
+                    // stroke, and every erase through editStartImage, builds on this copy.
                     bmp = new Bitmap(this.pictureBox1.Image);
 
                     // EditSelect.modeset: 1 is free pen, 2 is rectangle (anchor in rect.Location),
@@ -621,11 +621,11 @@ namespace WhiteCapture
                         if (editSelect.modeset == 1)
                         {
                             // A right drag in pen mode erases: it copies a 2*size square around
-                            // the cursor back from nowimg, which is the image as it was when
+                            // the cursor back from editStartImage, which is the image as it was when
                             // editing started.
                             using (g = Graphics.FromImage(bmp))
                             {
-                                g.DrawImage(nowimg, new Rectangle(e.X - size, e.Y - size, size * 2, size * 2),
+                                g.DrawImage(editStartImage, new Rectangle(e.X - size, e.Y - size, size * 2, size * 2),
                                 new Rectangle(e.X - size, e.Y - size, size * 2, size * 2), GraphicsUnit.Pixel);
                             }
                             this.pictureBox1.Image = bmp;
@@ -1090,9 +1090,9 @@ namespace WhiteCapture
             catch { }
 
             isEdit = true;
-            // nowimg is a snapshot of the image when editing starts, and the right-button eraser
+            // editStartImage is a snapshot of the image when editing starts, and the right-button eraser
             // restores from it.
-            nowimg = new Bitmap(pictureBox1.Image);
+            editStartImage = new Bitmap(pictureBox1.Image);
 
             editSelect = new EditSelect(this);
             editSelect.Show();
@@ -1111,7 +1111,7 @@ namespace WhiteCapture
             }
         }
 
-        public Image nowimg;
+        public Image editStartImage;
 
         private EditSelect editSelect = null;
         private EditGuide editGuide = null;
@@ -1119,7 +1119,7 @@ namespace WhiteCapture
         private System.ComponentModel.IContainer components = null;
 
         /// <summary>
-        /// Only the designer components are disposed here. Pens, brushes, bmp and nowimg are not
+        /// Only the designer components are disposed here. Pens, brushes, bmp and editStartImage are not
         /// released by this method.
         /// </summary>
         protected override void Dispose(bool disposing)
