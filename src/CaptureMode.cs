@@ -346,8 +346,7 @@ namespace WhiteCapture
                 var converter = new KeysConverter();
                 var hot_key = (Keys)converter.ConvertFromString(h2.ToString());
 
-                var converterr3 = new KeysConverter();
-                var hot_keyr3 = (Keys)converterr3.ConvertFromString(h4.ToString());
+                var hot_keyr3 = (Keys)converter.ConvertFromString(h4.ToString());
 
                 if (h1.ToString() == "0")
                 {
@@ -778,8 +777,7 @@ namespace WhiteCapture
                     GetPrivateProfileString("SaveOpt", "recentKey", "", str3, 255, path + "\\Options.ini");
                     var converter = new KeysConverter();
                     Keys hot_key = (Keys)converter.ConvertFromString(str2.ToString());
-                    var converterr3 = new KeysConverter();
-                    Keys hot_keyr3 = (Keys)converterr3.ConvertFromString(str4.ToString());
+                    Keys hot_keyr3 = (Keys)converter.ConvertFromString(str4.ToString());
                     if (str1.ToString() == "0")
                     {
                         RegisterHotKey(this.main.Handle, 0, 0x0000, (uint)hot_key);
@@ -951,8 +949,7 @@ namespace WhiteCapture
                         GetPrivateProfileString("SaveOpt", "recentKey", "", str3, 255, path + "\\Options.ini");
                         var converter = new KeysConverter();
                         Keys hot_key = (Keys)converter.ConvertFromString(str2.ToString());
-                        var converterr3 = new KeysConverter();
-                        Keys hot_keyr3 = (Keys)converterr3.ConvertFromString(str4.ToString());
+                        Keys hot_keyr3 = (Keys)converter.ConvertFromString(str4.ToString());
                         if (str1.ToString() == "0")
                         {
                             RegisterHotKey(this.main.Handle, 0, 0x0000, (uint)hot_key);
